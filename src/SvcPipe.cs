@@ -72,6 +72,7 @@ namespace IRSTConfig
                     if (!closed.WaitOne(0))
                     {
                         LoggingManager.Logger.LogError("SvcPipe::Pipe to the service failed: " + e.Message);
+                        closed.WaitOne(1000);
                     }
                 }
                 finally
