@@ -14,9 +14,9 @@ namespace Microsoft.Win32.TaskScheduler
 
     public enum TaskInstancesPolicy { Parallel, IgnoreNew }
 
-    public enum TaskCreation { Create = 2 }
+    public enum TaskCreation { Create }
 
-    public enum TaskLogonType { Group = 4 }
+    public enum TaskLogonType { Group }
 
     public sealed class TaskService : IDisposable
     {
@@ -100,7 +100,6 @@ namespace Microsoft.Win32.TaskScheduler
 
     public sealed class Task : IDisposable
     {
-        private static readonly XNamespace Ns = "http://schemas.microsoft.com/windows/2004/02/mit/task";
         private readonly string _file;
         private TaskDefinition _definition;
 
@@ -142,44 +141,43 @@ namespace Microsoft.Win32.TaskScheduler
 
         internal void Save(TaskDefinition definition)
         {
-            XElement principal = new XElement(Ns + "Principal", new XAttribute("id", "Author"));
+            XElement principal = new XElement("Principal", new XElement("RunLevel", definition.Principal.RunLevel));
             if (definition.Principal.GroupId != null)
             {
-                principal.Add(new XElement(Ns + "GroupId", definition.Principal.GroupId));
+                principal.AddFirst(new XElement("GroupId", definition.Principal.GroupId));
             }
-            principal.Add(new XElement(Ns + "RunLevel", definition.Principal.RunLevel == TaskRunLevel.Highest ? "HighestAvailable" : "LeastPrivilege"));
 
-            XElement task = new XElement(Ns + "Task", new XAttribute("version", "1.2"),
-                new XElement(Ns + "RegistrationInfo", new XElement(Ns + "Description", definition.RegistrationInfo.Description)),
-                new XElement(Ns + "Triggers", definition.Triggers.Select(trigger => new XElement(Ns + "LogonTrigger",
-                    new XElement(Ns + "Enabled", trigger.Enabled),
-                    new XElement(Ns + "Delay", XmlConvert.ToString(trigger.Delay))))),
-                new XElement(Ns + "Principals", principal),
-                new XElement(Ns + "Settings",
-                    new XElement(Ns + "MultipleInstancesPolicy", definition.Settings.MultipleInstances),
-                    new XElement(Ns + "DisallowStartIfOnBatteries", definition.Settings.DisallowStartIfOnBatteries),
-                    new XElement(Ns + "StopIfGoingOnBatteries", definition.Settings.StopIfGoingOnBatteries)),
-                new XElement(Ns + "Actions", new XAttribute("Context", "Author"),
-                    definition.Actions.Select(action => new XElement(Ns + "Exec", new XElement(Ns + "Command", action.Path)))));
+            XElement task = new XElement("Task",
+                new XElement("Description", definition.RegistrationInfo.Description),
+                principal,
+                new XElement("Triggers", definition.Triggers.Select(trigger => new XElement("LogonTrigger",
+                    new XElement("Enabled", trigger.Enabled),
+                    new XElement("Delay", XmlConvert.ToString(trigger.Delay))))),
+                new XElement("Settings",
+                    new XElement("MultipleInstances", definition.Settings.MultipleInstances),
+                    new XElement("DisallowStartIfOnBatteries", definition.Settings.DisallowStartIfOnBatteries),
+                    new XElement("StopIfGoingOnBatteries", definition.Settings.StopIfGoingOnBatteries)),
+                new XElement("Actions", definition.Actions.Select(action => new XElement("Exec", action.Path))));
             File.WriteAllText(_file, task.ToString());
         }
 
         private static TaskDefinition Load(XElement task)
         {
             TaskDefinition definition = new TaskDefinition();
-            definition.RegistrationInfo.Description = (string)task.Descendants(Ns + "Description").FirstOrDefault();
-            foreach (XElement trigger in task.Descendants(Ns + "LogonTrigger"))
+            definition.RegistrationInfo.Description = (string)task.Element("Description");
+            definition.Principal.GroupId = (string)task.Element("Principal").Element("GroupId");
+            definition.Principal.RunLevel = (TaskRunLevel)Enum.Parse(typeof(TaskRunLevel), (string)task.Element("Principal").Element("RunLevel"));
+            foreach (XElement trigger in task.Element("Triggers").Elements())
             {
-                definition.Triggers.Add(new LogonTrigger { Enabled = (bool)trigger.Element(Ns + "Enabled"), Delay = XmlConvert.ToTimeSpan((string)trigger.Element(Ns + "Delay")) });
+                definition.Triggers.Add(new LogonTrigger { Enabled = (bool)trigger.Element("Enabled"), Delay = XmlConvert.ToTimeSpan((string)trigger.Element("Delay")) });
             }
-            definition.Principal.GroupId = (string)task.Descendants(Ns + "GroupId").FirstOrDefault();
-            definition.Principal.RunLevel = (string)task.Descendants(Ns + "RunLevel").FirstOrDefault() == "HighestAvailable" ? TaskRunLevel.Highest : TaskRunLevel.LUA;
-            definition.Settings.MultipleInstances = (TaskInstancesPolicy)Enum.Parse(typeof(TaskInstancesPolicy), (string)task.Descendants(Ns + "MultipleInstancesPolicy").First());
-            definition.Settings.DisallowStartIfOnBatteries = (bool)task.Descendants(Ns + "DisallowStartIfOnBatteries").First();
-            definition.Settings.StopIfGoingOnBatteries = (bool)task.Descendants(Ns + "StopIfGoingOnBatteries").First();
-            foreach (XElement command in task.Descendants(Ns + "Command"))
+            XElement settings = task.Element("Settings");
+            definition.Settings.MultipleInstances = (TaskInstancesPolicy)Enum.Parse(typeof(TaskInstancesPolicy), (string)settings.Element("MultipleInstances"));
+            definition.Settings.DisallowStartIfOnBatteries = (bool)settings.Element("DisallowStartIfOnBatteries");
+            definition.Settings.StopIfGoingOnBatteries = (bool)settings.Element("StopIfGoingOnBatteries");
+            foreach (XElement action in task.Element("Actions").Elements())
             {
-                definition.Actions.Add(new ExecAction((string)command));
+                definition.Actions.Add(new ExecAction((string)action));
             }
             return definition;
         }

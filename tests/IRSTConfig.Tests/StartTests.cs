@@ -80,10 +80,11 @@ namespace IRSTConfig.Tests
         }
 
         [Fact]
-        public void LogonTaskIsRegisteredAtStartAndRemovedByUninstallAlone()
+        public void LogonTaskIsRegisteredOnceAndRemovedByUninstallAlone()
         {
             using (TestMachine machine = new TestMachine("3 30"))
             {
+                machine.Start(invisible: true);
                 machine.Start(invisible: true);
                 string[] tasks = Directory.GetFiles(machine.Tasks);
                 Assert.Single(tasks);
