@@ -79,16 +79,21 @@ int PostMessageW(void *window, uint32_t message, intptr_t wparam, intptr_t lpara
 
 /* ---- cfgmgr32 ---- */
 
+/* The list holds zero-terminated paths and ends with an empty one. */
+static uint32_t list_length(const GUID *guid)
+{
+    return device_present(guid) ? sizeof DEVICE_PATH + 1 : 1;
+}
+
 uint32_t CM_Get_Device_Interface_List_SizeW(uint32_t *length, const GUID *guid, const uint16_t *device_id, uint32_t flags)
 {
-    *length = device_present(guid) ? sizeof DEVICE_PATH + 1 : 1;
+    *length = list_length(guid);
     return CR_SUCCESS;
 }
 
-/* The list holds zero-terminated paths and ends with an empty one. */
 uint32_t CM_Get_Device_Interface_ListW(const GUID *guid, const uint16_t *device_id, uint16_t *buffer, uint32_t length, uint32_t flags)
 {
-    uint32_t i = 0, needed = device_present(guid) ? sizeof DEVICE_PATH + 1 : 1;
+    uint32_t i = 0, needed = list_length(guid);
     if (length < needed)
         return CR_BUFFER_SMALL;
     if (needed > 1)
