@@ -423,10 +423,11 @@ namespace IRSTConfig
                 case -1:
                 case 0:
                     // Shows the menu through a non-public NotifyIcon method, so it opens the same
-                    // way as on a right click.
+                    // way as on a right click. Where NotifyIcon lacks it (Mono, which opens the menu
+                    // on a right click by itself), only this call is skipped.
                     MethodInfo mi = typeof(NotifyIcon).GetMethod("ShowContextMenu",
                            BindingFlags.Instance | BindingFlags.NonPublic);
-                    mi.Invoke(_notifyIcon, null);  
+                    mi?.Invoke(_notifyIcon, null);  
 
                     if (_configForm != null && _configForm.Visible)
                     {

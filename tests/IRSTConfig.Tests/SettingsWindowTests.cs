@@ -109,7 +109,7 @@ namespace IRSTConfig.Tests
             }
         }
 
-        private static Color IconColor(Icon icon)
+        internal static Color IconColor(Icon icon)
         {
             using (Bitmap bitmap = new Icon(icon, 16, 16).ToBitmap())
             {

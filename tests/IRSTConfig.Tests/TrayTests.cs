@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -26,6 +27,21 @@ namespace IRSTConfig.Tests
                 Assert.False(about.Visible);
                 menu.Items[1].PerformClick();
                 Assert.True(about.Visible);
+            }
+        }
+
+        [Fact]
+        public void RightClickRereadsTheFirmwareForTheIcon()
+        {
+            using (TestMachine machine = new TestMachine("3 30"))
+            {
+                NotificationApplicationContext context = machine.Start();
+                machine.FirmwareText = "0 30";
+
+                typeof(NotifyIcon).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(context._notifyIcon, new object[] { new MouseEventArgs(MouseButtons.Right, 1, 0, 0, 0) });
+
+                Assert.True(TestMachine.WaitFor(() => SettingsWindowTests.IconColor(context._notifyIcon.Icon) == SettingsWindowTests.IconColor(Properties.Resources.IRSTIconDisable)));
             }
         }
     }
