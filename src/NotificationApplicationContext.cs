@@ -633,7 +633,12 @@ namespace IRSTConfig
             {
                 _notifyIcon.BalloonTipText = String.Format("{0} {1}", Utility.TechnologyName, message);
 
+                Icon previousIcon = _notifyIcon.Icon;
                 _notifyIcon.Icon = new Icon((irstStatus == IRSTStatus.On) ? Properties.Resources.IRSTIcon : Properties.Resources.IRSTIconDisable, 16, 16);
+                if (previousIcon != null)
+                {
+                    previousIcon.Dispose();
+                }
 
                 _notifyIcon.ShowBalloonTip(50);
             }
@@ -727,8 +732,8 @@ namespace IRSTConfig
                         bool trustedLocation = false;
                         foreach (Task localTask in taskService.RootFolder.Tasks)
                         {
-                            // A task whose XML lacks this group principal is recreated below
-                            // through CreateTaskAtLogin.
+                            // A task whose XML lacks this group principal is deleted below, and
+                            // recreated through CreateTaskAtLogin when taskNeeded is true.
                             if (task.Name.Equals(taskName) && task.Xml.Contains("<GroupId>S-1-5-32-544</GroupId>"))
                             {
                                 trustedLocation = true;
@@ -738,7 +743,10 @@ namespace IRSTConfig
                         if (!trustedLocation)
                         {
                             taskService.RootFolder.DeleteTask(taskName);
-                            CreateTaskAtLogin(taskService);
+                            if (taskNeeded)
+                            {
+                                CreateTaskAtLogin(taskService);
+                            }
                         }
                         else
                         {

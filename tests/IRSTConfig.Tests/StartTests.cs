@@ -79,8 +79,10 @@ namespace IRSTConfig.Tests
             }
         }
 
-        [Fact]
-        public void LogonTaskIsRegisteredOnceAndRemovedByUninstallAlone()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void LogonTaskIsRegisteredOnceAndRemovedByUninstallAlone(bool withGroupPrincipal)
         {
             using (TestMachine machine = new TestMachine("3 30"))
             {
@@ -89,6 +91,10 @@ namespace IRSTConfig.Tests
                 string[] tasks = Directory.GetFiles(machine.Tasks);
                 Assert.Single(tasks);
                 Assert.Contains("<GroupId>S-1-5-32-544</GroupId>", File.ReadAllText(tasks[0]));
+                if (!withGroupPrincipal)
+                {
+                    File.WriteAllText(tasks[0], File.ReadAllText(tasks[0]).Replace("<GroupId>S-1-5-32-544</GroupId>", ""));
+                }
 
                 machine.FirmwareText = "0 5";
                 Assert.False(machine.Start(uninstall: true).IsContextInitialized);
