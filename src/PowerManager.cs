@@ -13,7 +13,7 @@ namespace IRSTConfig
         internal static Guid GUID_PASSWORD_PROTECTION = new Guid(0x0E796BDB, 0x100D, 0x47D6, 0xA2, 0xD5, 0xF7, 0xD2, 0xDA, 0xA5, 0x1F, 0x51);
 
         /// <summary>
-        /// Same sentinel as the literal used in GetOSPasswordProtection.
+        /// Sentinel that GetOSPasswordProtection sets before each read.
         /// </summary>
         internal const int DEFAULT_VALUE = 99999999;
 
@@ -58,17 +58,17 @@ namespace IRSTConfig
                 {
                     // Sentinel. If it is unchanged after the read, no value was returned and the
                     // output stays null.
-                    uint passwordSetting = 99999999;
+                    uint passwordSetting = DEFAULT_VALUE;
                     NativeMethods.PowerReadACValueIndex(System.IntPtr.Zero, ref ActiveCurrentPowerScheme, ref GUID_NO_SUBGROUP, ref GUID_PASSWORD_PROTECTION, out passwordSetting);
-                    if (passwordSetting != 99999999)
+                    if (passwordSetting != DEFAULT_VALUE)
                     {
                         ACPasswordLock = Convert.ToBoolean(passwordSetting);
                         // Reset before the DC read so a DC read that returns nothing isn't
                         // mistaken for the AC value.
-                        passwordSetting = 99999999;
+                        passwordSetting = DEFAULT_VALUE;
                     }
                     NativeMethods.PowerReadDCValueIndex(System.IntPtr.Zero, ref ActiveCurrentPowerScheme, ref GUID_NO_SUBGROUP, ref GUID_PASSWORD_PROTECTION, out passwordSetting);
-                    if (passwordSetting != 99999999)
+                    if (passwordSetting != DEFAULT_VALUE)
                     {
                         DCPasswordLock = Convert.ToBoolean(passwordSetting);
                     }

@@ -187,14 +187,14 @@ namespace IRSTConfig
 
         public static void SendPopupSettingsMessage()
         {
-            // 0xffff is HWND_BROADCAST: posted to all top-level windows, and only a window that
-            // knows the registered id reacts.
-            NativeMethods.PostMessage((IntPtr)0xffff, WM_POPUP_SETTINGS_WINDOW, IntPtr.Zero, IntPtr.Zero);
+            // Posted to all top-level windows, and only a window that knows the registered id
+            // reacts.
+            NativeMethods.PostMessage((IntPtr)NativeOnlyConstants.HWND_BROADCAST, WM_POPUP_SETTINGS_WINDOW, IntPtr.Zero, IntPtr.Zero);
         }
 
         public static void SendRefreshKnobsMessage()
         {
-            NativeMethods.PostMessage((IntPtr)0xffff, WM_UPDATE_KNOBS, IntPtr.Zero, IntPtr.Zero);
+            NativeMethods.PostMessage((IntPtr)NativeOnlyConstants.HWND_BROADCAST, WM_UPDATE_KNOBS, IntPtr.Zero, IntPtr.Zero);
         }
 
         public static void Exit()
