@@ -341,7 +341,6 @@ namespace IRSTConfig
             if (retVal == (long)StatusCodes.ERROR_SUCCESS)
             {
                 irstConfig.timerValue = (int)readValues.timerValue;
-                irstConfig.isValid = irstConfig.isValid;
             }
             else
             {
@@ -352,34 +351,24 @@ namespace IRSTConfig
         // Sets Timer Value to IRST driver
         private bool SetTimerValue()
         {
-            bool retVal = false;
-
-            _FTV_Data ftvData;
-            ftvData = new _FTV_Data();
+            _FTV_Data ftvData = new _FTV_Data();
             // A negative timerValue would wrap to a large unsigned value here.
             ftvData.timerValue = (UInt32) _irstConfig.timerValue;
 
-            retVal = ((_driverWrapper.DeviceIOControl(DriverIntegration.IoctlFTVSetConfig, ftvData)
-                == (long)StatusCodes.ERROR_SUCCESS) ? true : false);
-
-            return retVal;
+            return _driverWrapper.DeviceIOControl(DriverIntegration.IoctlFTVSetConfig, ftvData)
+                == (long)StatusCodes.ERROR_SUCCESS;
         }
 
 
         // Sets flags to IRST driver to enable/disable WakeControl and/or BatteryControl
         private bool SetFFSDetail()
         {
-            bool retVal = false;
-
             // Uses the same bit layout as GetFFSDetail. RTC wake on with critical battery off
             // gives 1.
-            _FFS_Data ffsData;
-            ffsData = new _FFS_Data();
+            _FFS_Data ffsData = new _FFS_Data();
             ffsData.consolidatedFlag = Convert.ToUInt64((_irstConfig.entryOnRtcWakeEnable ? 1 : 0)
                 | (_irstConfig.entryOnCritBattWakeEnable ? 2 : 0));
-            retVal = ((_driverWrapper.DeviceIOControl(DriverIntegration.IoctlFFSSetConfig, ffsData) == (long)StatusCodes.ERROR_SUCCESS) ? true:false);
-
-            return retVal;
+            return _driverWrapper.DeviceIOControl(DriverIntegration.IoctlFFSSetConfig, ffsData) == (long)StatusCodes.ERROR_SUCCESS;
         }
 
 
@@ -547,10 +536,7 @@ namespace IRSTConfig
 
                 if (_driverWrapper != null && _driverWrapper.IsValid)
                 {
-                    bool bRetVal = false;
-
-                    bRetVal = SetTimerValue();
-                    if (bRetVal)
+                    if (SetTimerValue())
                     {
                         // The registry is updated only after the driver accepted the value, so the
                         // two stay in step.
@@ -680,9 +666,9 @@ namespace IRSTConfig
             bool bTimerSuccess = SetTimerValue();
             // Settings are persisted and the icon refreshed only when both driver writes succeed.
             // The service is notified either way.
-            if (bConfigSuccess && bTimerSuccess != false)
+            if (bConfigSuccess && bTimerSuccess)
             {
-                _irstConfig.entryOnCritBattWakeEnable = (_configForm.IsCriticalBatteryWakeControlDisabled == true) ? false : _irstConfig.entryOnCritBattWakeEnable; 
+                _irstConfig.entryOnCritBattWakeEnable = !_configForm.IsCriticalBatteryWakeControlDisabled && _irstConfig.entryOnCritBattWakeEnable;
                 RegistryManager.PersistConfigurationRegKeys(_irstConfig);
 
                 RefreshIcon((_irstConfig.isValid && (_irstConfig.entryOnRtcWakeEnable || _irstConfig.entryOnCritBattWakeEnable) ? IRSTStatus.On : IRSTStatus.Off));
@@ -782,7 +768,7 @@ namespace IRSTConfig
                     }
                     else
                     {
-                        if (null == task && taskNeeded)
+                        if (taskNeeded)
                         {
                             CreateTaskAtLogin(taskService);
                         }

@@ -161,7 +161,7 @@ namespace IRSTConfig
             ProgramMutex = new System.Threading.Mutex(true, mutexName, out createdNew);
             // Registered in every copy so a second copy has the same ids. The assembly GUID in the
             // name keeps them distinct from other programs' messages.
-            WM_POPUP_SETTINGS_WINDOW = NativeMethods.RegisterWindowMessage("WM_POPUP_SETTINGS_WINDOW|{0}", Utility.AssemblyGuid); ;
+            WM_POPUP_SETTINGS_WINDOW = NativeMethods.RegisterWindowMessage("WM_POPUP_SETTINGS_WINDOW|{0}", Utility.AssemblyGuid);
             WM_UPDATE_KNOBS = NativeMethods.RegisterWindowMessage("WM_UPDATE_KNOBS|{0}", Utility.AssemblyGuid);
 
             if (createdNew)
