@@ -743,7 +743,7 @@ namespace IRSTConfig
                             else
                             {
                                 // This would have been the perfect spot for a using block, but there is a compiler bug causing
-                                // the taskDefinition variate to get garbled. So we do it without.
+                                // the taskDefinition variable to get garbled. So we do it without.
                                 TaskDefinition taskDefinition = task.Definition;
                                 // The action is replaced so the task starts the executable from
                                 // its current path.
